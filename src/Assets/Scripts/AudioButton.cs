@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AudioButton : MonoBehaviour
+{
+    public AudioSource soundEffect;
+
+    public void MouseHover()
+    {
+        soundEffect.PlayOneShot(soundEffect.clip, soundEffect.volume);
+    }
+}
