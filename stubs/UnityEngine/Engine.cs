@@ -106,7 +106,7 @@ namespace UnityEngine
         private static void Send(Collider2D _to, Collider2D _other)
         {
             var _collision = new Collision2D { gameObject = _other.gameObject, collider = _other };
-            foreach (var _behaviour in _to.gameObject.GetComponents<MonoBehaviour>())
+            foreach (var _behaviour in _to.gameObject.GetComponents<MonoBehaviour>().Where(_b => _b.isActiveAndEnabled))
                 _behaviour.Call("OnCollisionEnter2D", _collision);
         }
     }

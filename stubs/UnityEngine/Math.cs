@@ -50,16 +50,7 @@ namespace UnityEngine
     public struct Quaternion
     {
         public float x, y, z, w;
-
-        public Quaternion(float _x, float _y, float _z, float _w)
-        {
-            x = _x;
-            y = _y;
-            z = _z;
-            w = _w;
-        }
-
-        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+        public static Quaternion identity => N.Quaternion.Identity;
 
         public static Quaternion Euler(float _x, float _y, float _z) =>
             N.Quaternion.CreateFromYawPitchRoll(_y * Mathf.Deg2Rad, _x * Mathf.Deg2Rad, _z * Mathf.Deg2Rad);
@@ -73,7 +64,7 @@ namespace UnityEngine
         {
             var _axis = N.Vector3.Cross(_from.normalized, _to.normalized);
             var _w = 1 + N.Vector3.Dot(_from.normalized, _to.normalized);
-            return _w < 1e-6f ? new Quaternion(0, 0, 1, 0) : N.Quaternion.Normalize(new N.Quaternion(_axis, _w));
+            return N.Quaternion.Normalize(_w < 1e-6f ? new N.Quaternion(0, 0, 1, 0) : new N.Quaternion(_axis, _w));
         }
 
         public static Quaternion LookRotation(Vector3 _forward, Vector3 _up)
@@ -89,7 +80,7 @@ namespace UnityEngine
         }
 
         public static implicit operator N.Quaternion(Quaternion _q) => new N.Quaternion(_q.x, _q.y, _q.z, _q.w);
-        public static implicit operator Quaternion(N.Quaternion _q) => new Quaternion(_q.X, _q.Y, _q.Z, _q.W);
+        public static implicit operator Quaternion(N.Quaternion _q) => new Quaternion { x = _q.X, y = _q.Y, z = _q.Z, w = _q.W };
     }
 
     public static class Mathf

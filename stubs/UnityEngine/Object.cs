@@ -162,7 +162,6 @@ namespace UnityEngine
         }
 
         public Vector3 right => rotation * Vector3.right;
-        public int childCount => children.Count;
         public Transform GetChild(int _index) => children[_index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
