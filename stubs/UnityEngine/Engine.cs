@@ -89,10 +89,9 @@ namespace UnityEngine
             var _colliders = Object.FindObjectsOfType<Collider2D>().Where(_c => _c.enabled).ToList();
             var _touching = new HashSet<(Collider2D, Collider2D)>();
             foreach (var _a in _colliders.Where(_c => _c.GetComponent<MonoBehaviour>() != null))
-            foreach (var _b in _colliders)
+            foreach (var _b in _colliders.Where(_b => _b != _a && !_touching.Contains((_b, _a))))
             {
-                var _distance = ((Vector2)(_a.transform.position - _b.transform.position)).magnitude;
-                if (_a != _b && !_touching.Contains((_b, _a)) && _distance < _a.Radius + _b.Radius)
+                if (((Vector2)(_a.transform.position - _b.transform.position)).magnitude < _a.Radius + _b.Radius)
                     _touching.Add((_a, _b));
             }
             foreach (var (_a, _b) in _touching.Where(_p => !contacts.Contains(_p) && !contacts.Contains((_p.Item2, _p.Item1))))
