@@ -143,6 +143,9 @@ public class JobTests
         GrownRoot(_player, 3);
         Assert.Equal(3, Children(_root.gameObject, "Body").Count);
         Assert.Equal(_start - 3 * 1.3f, Children(_root.gameObject, "Head")[0].position.magnitude, 0.01);
+        Assert.Empty(Children(_root.gameObject, "Branch"));
+        _root.branchChance = 1;
+        Game.Run(60);
         var _branch = Children(_root.gameObject, "Branch")[0];
         Assert.Equal(0.5, _branch.localScale.x);
         Assert.False(_branch.GetChild(0).GetComponent<Collider2D>().enabled);

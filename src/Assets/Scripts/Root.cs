@@ -57,7 +57,7 @@ public sealed class Root : MonoBehaviour
         bodies.Add(_currBody);
         
         // Random spawn branch
-        if(Random.value > branchChance)
+        if(Random.value < branchChance)
             StartCoroutine(SpawnBranch(_headPosition, Random.Range(minBranchLength, maxBranchLength)));
             
         //move head
