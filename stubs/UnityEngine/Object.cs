@@ -118,7 +118,7 @@ namespace UnityEngine
     {
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
-        public Vector3 localScale = new Vector3(1, 1, 1);
+        public Vector3 localScale = Vector3.one;
         private Transform up;
         private readonly List<Transform> children = new List<Transform>();
 

@@ -43,7 +43,7 @@ namespace Script
             Cursor.lockState = CursorLockMode.Confined;
             var _fieldOfViewRenderer = fieldOfView.transform.GetChild(0).GetComponent<SpriteRenderer>();
             var _c = _fieldOfViewRenderer.color;
-            fieldOfView.transform.localScale = new Vector3(1,1,1) * ((1 - _c.a) * 4) + new Vector3(3, 2, 1);   
+            fieldOfView.transform.localScale = Vector3.one * ((1 - _c.a) * 4) + new Vector3(3, 2, 1);   
             GetComponent<FxScript>().DestructRootFx();
         }
 
@@ -82,7 +82,7 @@ namespace Script
             if (luciole == null) return;
             var _directionTarget = (luciole.transform.position - mouse.transform.position).normalized;
             mouse.transform.rotation =
-                Quaternion.FromToRotation(Vector3.right, new Vector3(_directionTarget.x * 1f, _directionTarget.y * 1f, _directionTarget.z * 0f));
+                Quaternion.FromToRotation(Vector3.right, new Vector3(_directionTarget.x, _directionTarget.y, 0));
             transform.position = newPos;
             transform.rotation = Quaternion.Euler(0, 0, _rotation * Mathf.Rad2Deg);
 
@@ -173,9 +173,9 @@ namespace Script
         {
             for (int _i = 0; _i < _time; _i++)
             {
-                double _noise =  Mathf.Sin(Time.time * 100) * _intensity;
+                var _noise =  Mathf.Sin(Time.time * 100) * _intensity;
                 var _position = cam.transform.position;
-                _position = new Vector3(_position.x + (float)_noise, _position.y + (float)_noise, _position.z);
+                _position = new Vector3(_position.x + _noise, _position.y + _noise, _position.z);
                 cam.transform.position = _position;
                 yield return new WaitForSeconds(0.01f);
             }
@@ -197,7 +197,7 @@ namespace Script
             var _newColor = _fov.color;
             _newColor = new Color(_newColor.r, _newColor.g, _newColor.b,
                 Mathf.Min(_newColor.a + Time.deltaTime / reduceSpeed, 1));
-            fieldOfView.transform.localScale = new Vector3(1,1,1) * ((1 - _newColor.a) * 4) + new Vector3(3, 2, 1);
+            fieldOfView.transform.localScale = Vector3.one * ((1 - _newColor.a) * 4) + new Vector3(3, 2, 1);
             _fov.color = _newColor;
         }
         
