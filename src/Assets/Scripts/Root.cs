@@ -73,15 +73,15 @@ public sealed class Root : MonoBehaviour
 
 
     #region SpawnBranch
-    private IEnumerator SpawnBranch(Vector3 _position, int _numBranches)
+    private IEnumerator SpawnBranch(Vector3 _position, int _branchLength)
     {
-        var _headRotation = Quaternion.Euler(0,0, Random.Range(0, 360));
-        _position += _headRotation * Vector3.up / 2.2f;
-        for (var _i = 0; _i < _numBranches; _i++)
+        var _branchRotation = Quaternion.Euler(0,0, Random.Range(0, 360));
+        _position += _branchRotation * Vector3.up / 2.2f;
+        for (var _i = 0; _i < _branchLength; _i++)
         {
-            var _branch = Instantiate(bodyPrefab, _position, _headRotation, transform);
+            var _branch = Instantiate(bodyPrefab, _position, _branchRotation, transform);
             _branch.name = "Branch";
-            _position = _branch.transform.position + _headRotation * Vector3.up / 2.2f;
+            _position = _branch.transform.position + _branchRotation * Vector3.up / 2.2f;
 
             _branch.transform.GetChild(0).GetComponent<Collider2D>().enabled = false;
             var _color = _branch.transform.GetChild(0).GetComponent<SpriteRenderer>().color;

@@ -17,9 +17,9 @@ namespace Script
         public AudioSource fxSongDeath;
 
 
-        internal void FxDejaVous(bool _vrommm)
+        internal void FxDejaVous(bool _active)
         {
-            fxDejaVous.SetActive(_vrommm);
+            fxDejaVous.SetActive(_active);
         }
         
         internal void DestructRootFx()
@@ -61,12 +61,12 @@ namespace Script
             _callback();
         }
 
-        private static IEnumerator DestructFx(GameObject _fxAnimation, AudioSource fxSong)
+        private static IEnumerator DestructFx(GameObject _fxAnimation, AudioSource _fxSong)
         {
             yield return new WaitForSeconds(_fxAnimation.GetComponent<Animator>()
                                                       .GetCurrentAnimatorStateInfo(0)
                                                       .length);
-            fxSong.Stop();
+            _fxSong.Stop();
             Destroy(_fxAnimation);
         }
     }

@@ -71,12 +71,12 @@ namespace Script
             var _rotation = AngleVector(-_dir);
 
             var _minDist = 1000f;
-            foreach(Transform _Luciole in allLuciole.transform)
+            foreach(Transform _luciole in allLuciole.transform)
             {
-                float _buff = Vector3.Distance(_Luciole.position, mouse.transform.position);
-                if (_buff >= _minDist) continue;
-                _minDist = _buff;
-                luciole = _Luciole.gameObject;
+                float _distance = Vector3.Distance(_luciole.position, mouse.transform.position);
+                if (_distance >= _minDist) continue;
+                _minDist = _distance;
+                luciole = _luciole.gameObject;
             }
             
             if (luciole == null) return;
@@ -140,9 +140,9 @@ namespace Script
             lucioleCollect++;
             if (lucioleCollect == this.nbLucioleVictory - 1)
             {
-                foreach(Transform _Luciole in allLuciole.transform)
+                foreach(Transform _luciole in allLuciole.transform)
                 {
-                    Destroy(_Luciole.gameObject);
+                    Destroy(_luciole.gameObject);
                 }
                 luciole = _collision.transform.parent.GetComponent<SpawnSystem>().Spawn();
                 
@@ -153,9 +153,9 @@ namespace Script
                 if (lucioleCollect >= this.nbLucioleVictory)
                 {
                     allRoots.GetComponent<SpawnSystem>().spawnTime = 999999f;
-                    foreach(Transform _Luciole in allRoots.transform)
+                    foreach(Transform _spawnedRoot in allRoots.transform)
                     {
-                        Destroy(_Luciole.gameObject);
+                        Destroy(_spawnedRoot.gameObject);
                     }
 
                     songGame.clip = victoryClip;
@@ -221,7 +221,7 @@ namespace Script
             {
                 Cursor.lockState = CursorLockMode.None;
                 restart.GetComponent<Retry>().open = true;
-                restart.GetComponent<Retry>()._PauseGame();
+                restart.GetComponent<Retry>().PauseGame();
                 
             }, 3f);
             

@@ -19,7 +19,7 @@ namespace Script
             pauseBackground.SetActive(open);
         }
 
-        internal void _PauseGame()
+        internal void PauseGame()
         {
             if (open)
             {

@@ -46,11 +46,11 @@ namespace Script
         
                                         0);
 
-            var _buff = Instantiate(spawnObject, transform.position + _localPos, Quaternion.identity);
-            _buff.transform.parent = transform;
-            this.lastSpawned = _buff;
+            var _spawned = Instantiate(spawnObject, transform.position + _localPos, Quaternion.identity);
+            _spawned.transform.parent = transform;
+            this.lastSpawned = _spawned;
             spawnEvents.Invoke();
-            return _buff;
+            return _spawned;
         }
 
         private IEnumerator WaitSpawn()
